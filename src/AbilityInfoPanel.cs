@@ -37,7 +37,7 @@ public class AbilityInfoPanel : MonoBehaviour {
     // Power and countdown come from the upgrade row that matches this ability and its current
     // level.
     int power =  abilityUpgradesConfig.getIntByFields(id, "level", level.ToString(), "power");
-    int countdown = abilityUpgradesConfig.getIntByFields(id, "level", level.ToString(), "countdown");
+    int countdown = abilityUpgradesConfig.getIntByFields(id, "level", level.ToString(), "cooldown");
     abilityPower.text = "Power: " + power.ToString();
     abilityCountdown.text = "Countdown: " + countdown.ToString();
   }

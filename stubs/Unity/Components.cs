@@ -1,0 +1,198 @@
+// Stand-in for Unity's built-in components, UI, events, GUI and analytics: not Unity. Devices are plain:
+// nothing is drawn or heard; what would be shown or played is kept or logged for the start to print.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine
+{
+    public class Renderer : Component
+    {
+        public string sortingLayerName;
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite;
+        public Bounds bounds => new Bounds { size = Vector3.one };
+    }
+
+    public class ParticleSystemRenderer : Renderer { }
+
+    public class AudioSource : Behaviour
+    {
+        public float volume = 1;
+        public bool loop, playOnAwake;
+        public AudioClip clip;
+
+        public void PlayOneShot(AudioClip clip)
+        {
+            if (clip == null) Debug.LogWarning("PlayOneShot was called with a null AudioClip.");
+            else Debug.Log("AudioSource plays " + clip.name);
+        }
+    }
+
+    public struct AnimatorStateInfo
+    {
+        public bool IsName(string name) => false;
+    }
+
+    /// <summary>Keeps its triggers; there is no state machine, so no state is ever current.</summary>
+    public class Animator : Behaviour
+    {
+        public readonly List<string> triggers = new List<string>();
+        public void SetTrigger(string name) => triggers.Add(name);
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo();
+    }
+
+    public class CanvasGroup : Behaviour
+    {
+        public float alpha = 1;
+        public bool interactable = true, blocksRaycasts = true;
+    }
+
+    public enum TextAnchor { UpperLeft, MiddleCenter }
+
+    public class GUIStyleState
+    {
+        public Color textColor;
+    }
+
+    public class GUIStyle
+    {
+        public TextAnchor alignment;
+        public int fontSize;
+        public GUIStyleState normal = new GUIStyleState();
+    }
+
+    public static class GUI
+    {
+        /// <summary>The labels drawn in the last frame, for the start to print.</summary>
+        public static readonly List<string> labels = new List<string>();
+        public static void Label(Rect position, string text, GUIStyle style) => labels.Add(text);
+    }
+}
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public class UnityEvent
+    {
+        readonly List<UnityAction> calls = new List<UnityAction>();
+        public void AddListener(UnityAction call) => calls.Add(call);
+        public void Invoke() { foreach (var call in calls.ToArray()) call(); }
+    }
+
+    public class UnityEvent<T0>
+    {
+        readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
+        public void AddListener(UnityAction<T0> call) => calls.Add(call);
+        public void Invoke(T0 arg) { foreach (var call in calls.ToArray()) call(arg); }
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    public class UIBehaviour : MonoBehaviour
+    {
+        public virtual bool IsActive() => isActiveAndEnabled;
+    }
+
+    public class BaseEventData { }
+
+    public class PointerEventData : BaseEventData { }
+
+    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick }
+
+    public class EventTrigger : MonoBehaviour
+    {
+        public class TriggerEvent : UnityEvent<BaseEventData> { }
+
+        public class Entry
+        {
+            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public TriggerEvent callback = new TriggerEvent();
+        }
+
+        public List<Entry> triggers = new List<Entry>();
+
+        void Execute(EventTriggerType id, BaseEventData data)
+        {
+            foreach (var entry in triggers.ToArray())
+                if (entry.eventID == id) entry.callback.Invoke(data);
+        }
+
+        public virtual void OnPointerDown(PointerEventData eventData) => Execute(EventTriggerType.PointerDown, eventData);
+        public virtual void OnPointerUp(PointerEventData eventData) => Execute(EventTriggerType.PointerUp, eventData);
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public class Graphic : UIBehaviour
+    {
+        public Color color = Color.white;
+    }
+
+    public class Text : Graphic
+    {
+        public string text = "";
+        public int fontSize = 14;
+    }
+
+    public class Image : Graphic
+    {
+        public Sprite sprite;
+    }
+
+    public class Button : UIBehaviour
+    {
+        public class ButtonClickedEvent : UnityEvent { }
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+        public bool interactable = true;
+    }
+}
+
+namespace UnityEngine.Analytics
+{
+    public enum AnalyticsResult { Ok }
+
+    /// <summary>Logs each event; nothing is sent anywhere.</summary>
+    public static class AnalyticsEvent
+    {
+        static AnalyticsResult Send(string name, object detail)
+        {
+            Debug.Log("AnalyticsEvent " + name + " " + detail);
+            return AnalyticsResult.Ok;
+        }
+
+        public static AnalyticsResult LevelStart(string levelName) => Send("LevelStart", levelName);
+        public static AnalyticsResult LevelComplete(string levelName) => Send("LevelComplete", levelName);
+        public static AnalyticsResult LevelFail(string levelName) => Send("LevelFail", levelName);
+        public static AnalyticsResult TutorialStart(string tutorialId) => Send("TutorialStart", tutorialId);
+        public static AnalyticsResult TutorialStep(int stepIndex, string tutorialId) => Send("TutorialStep", tutorialId + " " + stepIndex);
+        public static AnalyticsResult TutorialComplete(string tutorialId) => Send("TutorialComplete", tutorialId);
+        public static AnalyticsResult Custom(string eventName, IDictionary<string, object> eventData = null) => Send("Custom", eventName);
+    }
+}
+
+namespace UnityEngine.SocialPlatforms
+{
+    public interface IUserProfile
+    {
+        string id { get; }
+    }
+
+    public interface ILocalUser : IUserProfile { }
+
+    public interface IScore
+    {
+        string userID { get; }
+        int rank { get; }
+        long value { get; }
+        string formattedValue { get; }
+    }
+}
