@@ -74,7 +74,7 @@ public static class Play
     public static CardController Card(string index)
     {
         var field = GameObject.Find("BattleField");
-        return field ? field.GetComponent<BattleField>().GetCards().FirstOrDefault(c => c.GetIndex().ToString() == index) : null;
+        return field && Shown(field) ? field.GetComponent<BattleField>().GetCards().FirstOrDefault(c => c.GetIndex().ToString() == index) : null;
     }
 
     public static void Press(GameObject target)
@@ -101,14 +101,14 @@ public static class Play
         Input.SetMouseButton(1, false);
     }
 
-    /// <summary>Active, and under no CanvasGroup that is hidden.</summary>
+    /// <summary>Active, and under no CanvasGroup that is hidden (which also lets no pointer through).</summary>
     public static bool Shown(GameObject g)
     {
         if (!g.activeInHierarchy) return false;
         for (var t = g.transform; t != null; t = t.parent)
         {
             var group = t.GetComponent<CanvasGroup>();
-            if (group != null && group.alpha <= 0) return false;
+            if (group != null && (group.alpha <= 0 || !group.blocksRaycasts)) return false;
         }
         return true;
     }
@@ -131,19 +131,25 @@ public static class Play
                 .Select(a => a.GetComponent<Item>().name + " " + a.GetComponent<Text>().text)));
         }
         foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>())
-            if (Shown(text.gameObject) && text.text != "" && !text.Ancestors().Any(n => n == "BattleField" || n == "AbilityGrid"))
+            if (OffBoard(text) && text.text != "")
                 lines.Add(text.transform.parent.name + "/" + text.name + ": " + text.text);
+        lines.Add("images: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<Image>()
+            .Where(i => i.enabled && OffBoard(i)).Select(i => i.name)));
         lines.Add("buttons: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<Button>().Where(b => Shown(b.gameObject)).Select(b => b.name)));
         lines.AddRange(GUI.labels.Select(l => "gui: " + l));
+        lines.Add("log: " + string.Join("; ", Debug.logs));
         lines.AddRange(Debug.errors.Select(e => "ERROR " + e));
+        Debug.logs.Clear();
         Debug.errors.Clear();
         return string.Join("\n", lines);
     }
 
-    static IEnumerable<string> Ancestors(this Component c)
+    /// <summary>Shown, and not part of the board or the ability buttons, which are printed on their own.</summary>
+    static bool OffBoard(Component c)
     {
         for (var t = c.transform; t != null; t = t.parent)
-            yield return t.name;
+            if (t.name == "BattleField" || t.name == "AbilityGrid") return false;
+        return Shown(c.gameObject);
     }
 
     static string Describe(CardController card, int index)
