@@ -161,6 +161,7 @@ public static class Play
             var text = card.transform.Find("CardFrame/" + label).GetComponent<Text>();
             if (text.gameObject.activeSelf) parts.Add(label.ToLower() + " " + text.text);
         }
+        if (card.transform.Find("TutorialArrow(Clone)")) parts.Add("<- arrow");
         var weapon = card.GetComponentInChildren<Weapon>();
         if (weapon) parts.Add("weapon " + weapon.id + " " + weapon.GetValue());
         parts.AddRange(card.transform.Find("CardFrame/StatusEffects").GetComponentsInChildren<StatusEffect>()

@@ -75,6 +75,6 @@ public class GameOverPanel : MonoBehaviour
 
         GetComponentInChildren<RewardPanel>().ShowCrate(rewardId);
 
-        StartCoroutine(GetComponentInChildren<RewardPanel>().OpenCrate());
+        GetComponentInChildren<RewardPanel>().OpenCrateTrigger();
     }
 }

@@ -360,7 +360,9 @@ public class GameState : MonoBehaviour
 
         EmptySignalBuffer("EOT");
 
-        inputHandler.UnblockInput();
+        // A mission won during this turn keeps input blocked.
+        if (!missionCompletePanel.reward)
+            inputHandler.UnblockInput();
     }
 
     /// <summary>

@@ -1,0 +1,100 @@
+using System.Linq;
+using GooglePlayGames;
+using GooglePlayGames.BasicApi;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.SocialPlatforms;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Jobs 21-23: game over, mission complete and tutorials, through the battle scene.</summary>
+public class EndingTests : PlayTest
+{
+    static string Text(string name) => Find<Text>(name).text;
+    static bool Active(string name) => GameObject.Find(name) != null;
+    [Fact]
+    public void GameOverBanksQuartzAndGoesHome()
+    {
+        PlayerPrefs.SetInt("player_sc", 5);
+        Load("battle");
+        Put(3, "golem");
+        Find<CurrencyCounter>("TempCurrencyCounter").SetAmount(7);
+        Field.GetPlayerCard().LoseHp(9);
+        Do("tap 3");
+        Assert.Equal(12, PlayerPrefs.GetInt("player_sc"));
+        Assert.True(Play.Shown(GameObject.Find("GameOverScreen")));
+        Assert.Equal("7 Quartz collected", Text("GameOverPanelQuartz"));
+        IScore best = null;
+        PlayGamesPlatform.Instance.LoadScores("YOUR_LEADERBOARD_ID", LeaderboardStart.TopScores, 10,
+            LeaderboardCollection.Public, LeaderboardTimeSpan.AllTime, d => best = d.Scores.Single());
+        Assert.True(best.value >= 7);
+        Assert.Equal("1. local_player: " + best.value + "\n", Text("HighScoresText"));
+        Do("click GameOverPanelButton");
+        Assert.Equal("home", SceneManager.GetActiveScene().name);
+        Assert.Equal("Your Rank: 1", Text("Rank"));
+    }
+    [Fact]
+    public void MissionCompleteOpensCrateThenGoesHome()
+    {
+        PlayerPrefs.SetInt("energy", 4);
+        PlayerPrefs.SetString("currentWinCondition", "win1turn");
+        PlayerPrefs.SetString("currentMission", "mission1");
+        PlayerPrefs.SetString("currentReward", "reward1");
+        Load("battle");
+        var quartz = Put(5, "quartz").GetValue();
+        Do("tap 5");
+        Assert.True(Find<InputHandler>("InputHandler").blockInput);
+        Assert.Equal(5, Find<EnergyModel>("EnergySystem").energy);
+        Assert.Equal(1, PlayerPrefs.GetInt("mission1_completed"));
+        Assert.Equal(quartz, PlayerPrefs.GetInt("player_sc"));
+        Assert.True(Play.Shown(GameObject.Find("MissionCompleteScreen")));
+        Assert.True(Active("MissionCompletePanelChest"));
+        Do("click MissionCompletePanelButton");
+        Do("click MissionCompletePanelButton");
+        var items = Object.FindObjectsOfType<Item>().Where(i => i.gameObject.name == "ItemPanel(Clone)").ToArray();
+        Assert.Equal(2, items.Length);
+        Assert.Contains(items[0].id, new[] { "airstrike", "first_aid", "sidearm" });
+        Assert.Contains(items[1].id, new[] { "flamer", "railgun", "reload" });
+        foreach (var item in items)
+            Assert.Equal("x" + PlayerPrefs.GetInt("item_" + item.id), item.transform.Find("ItemAmount").GetComponent<Text>().text);
+        Do("press ItemPanel(Clone)");
+        Assert.Equal("home", SceneManager.GetActiveScene().name);
+        Do("click Mission2");
+        for (var i = 0; i < 10; i++)
+            Find<GameState>("GameState").SendSignal("OnResource1Collect");
+        Engine.RunUntilIdle();
+        Assert.False(Active("MissionCompletePanelChest"));
+        Do("click MissionCompletePanelButton");
+        Assert.Equal("home", SceneManager.GetActiveScene().name);
+    }
+    [Fact]
+    public void TutorialStepsCountsAndShortVariant()
+    {
+        PlayerPrefs.SetInt("ab_shortTutorial", 0);
+        Load("battle");
+        Assert.Equal(1, PlayerPrefs.GetInt("tut_battleIntro"));
+        Assert.Equal("Welcome", Text("DialogPanel1Title"));
+        Do("click TapToContinue");
+        Assert.True(Active("DialogPanel1"));
+        Engine.Run(0.5f);
+        Do("click TapToContinue");
+        Assert.False(Active("DialogPanel1"));
+        Assert.Equal("Clash", Text("DialogPanel2Title"));
+        Do("click TapToContinue");
+        Assert.Equal("Quartz", Text("ImageSlide1Title"));
+        Do("click TapToContinue");
+        Assert.False(Active("DarkBackground"));
+        Assert.Equal(Play.Card("1").transform, GameObject.Find("TutorialArrow(Clone)").transform.parent);
+        Do("tap 1");
+        Assert.False(Active("TutorialArrow(Clone)"));
+        PlayerPrefs.SetInt("ab_shortTutorial", 1);
+        Find<Tutorial>("Tutorial").ShowTutorial("battleIntro");
+        Assert.Equal("Tap a neighbour to clash with it and move.", Text("DialogPanel1Text"));
+        Engine.Run(0.5f);
+        Do("click TapToContinue");
+        Assert.True(Active("TutorialArrow(Clone)"));
+        Load("battle");
+        Assert.Equal(2, PlayerPrefs.GetInt("tut_battleIntro"));
+        Assert.False(Active("DialogPanel1"));
+    }
+}
