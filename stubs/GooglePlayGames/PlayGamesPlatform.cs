@@ -19,7 +19,6 @@ namespace GooglePlayGames
         public string userID { get; set; }
         public int rank { get; set; }
         public long value { get; set; }
-        public string formattedValue => value.ToString();
     }
 
     public class PlayGamesPlatform
@@ -61,8 +60,8 @@ namespace GooglePlayGames
 namespace GooglePlayGames.BasicApi
 {
     public enum LeaderboardStart { TopScores, PlayerCentered }
-    public enum LeaderboardCollection { Public, Social }
-    public enum LeaderboardTimeSpan { Daily, Weekly, AllTime }
+    public enum LeaderboardCollection { Public }
+    public enum LeaderboardTimeSpan { Weekly, AllTime }
 
     public class LeaderboardScoreData
     {

@@ -24,7 +24,6 @@ namespace UnityEngine
     {
         public float volume = 1;
         public bool loop, playOnAwake;
-        public AudioClip clip;
 
         public void PlayOneShot(AudioClip clip)
         {
@@ -52,7 +51,7 @@ namespace UnityEngine
         public bool interactable = true, blocksRaycasts = true;
     }
 
-    public enum TextAnchor { UpperLeft, MiddleCenter }
+    public enum TextAnchor { UpperLeft }
 
     public class GUIStyleState
     {
@@ -98,14 +97,14 @@ namespace UnityEngine.EventSystems
 {
     public class UIBehaviour : MonoBehaviour
     {
-        public virtual bool IsActive() => isActiveAndEnabled;
+        public virtual bool IsActive() => enabled && gameObject.activeInHierarchy;
     }
 
     public class BaseEventData { }
 
     public class PointerEventData : BaseEventData { }
 
-    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick }
+    public enum EventTriggerType { PointerDown, PointerUp }
 
     public class EventTrigger : MonoBehaviour
     {
@@ -113,7 +112,7 @@ namespace UnityEngine.EventSystems
 
         public class Entry
         {
-            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public EventTriggerType eventID;
             public TriggerEvent callback = new TriggerEvent();
         }
 
@@ -152,7 +151,6 @@ namespace UnityEngine.UI
     {
         public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
-        public bool interactable = true;
     }
 }
 
@@ -181,18 +179,15 @@ namespace UnityEngine.Analytics
 
 namespace UnityEngine.SocialPlatforms
 {
-    public interface IUserProfile
+    public interface ILocalUser
     {
         string id { get; }
     }
-
-    public interface ILocalUser : IUserProfile { }
 
     public interface IScore
     {
         string userID { get; }
         int rank { get; }
         long value { get; }
-        string formattedValue { get; }
     }
 }

@@ -25,7 +25,7 @@ namespace UnityEngine
 
         internal class Invocation { public MonoBehaviour owner; public string method; public float time, repeat; }
 
-        public static bool Busy => coroutines.Any(c => c.owner && !c.done) || SceneManager.pending != null;
+        static bool Busy => coroutines.Any(c => c.owner && !c.done) || SceneManager.pending != null;
 
         /// <summary>Runs frames until no coroutine is left, or until that much game time has passed.</summary>
         public static void RunUntilIdle(float maxSeconds = 30)
@@ -251,11 +251,9 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            Routine = routine;
             stack.Push(routine);
         }
 
-        internal IEnumerator Routine { get; }
 
         internal bool Ready => (waitFor == null || waitFor.done || !Engine.coroutines.Contains(waitFor))
             && Time.time >= resumeAt - 0.0001f && Engine.frameCount >= resumeFrame;
@@ -294,7 +292,7 @@ namespace UnityEngine
         public static float unscaledDeltaTime => deltaTime;
     }
 
-    public enum KeyCode { None, Escape, Space, Return }
+    public enum KeyCode { None, Escape }
 
     public static class Input
     {
@@ -349,7 +347,6 @@ namespace UnityEngine
         public static void InitState(int seed) => random = new System.Random(seed);
         public static int Range(int min, int max) => max <= min ? min : random.Next(min, max);
         public static float Range(float min, float max) => min + (float)random.NextDouble() * (max - min);
-        public static float value => (float)random.NextDouble();
     }
 
     public static class Application
@@ -384,16 +381,12 @@ namespace UnityEngine
             Save();
         }
 
-        public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(Data));
+        static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(Data));
         public static bool HasKey(string key) => Data.ContainsKey(key);
-        public static void DeleteKey(string key) { Data.Remove(key); Save(); }
         public static void DeleteAll() { Data.Clear(); Save(); }
         public static void SetInt(string key, int value) => Set(key, (long)value);
-        public static void SetFloat(string key, float value) => Set(key, (double)value);
         public static void SetString(string key, string value) => Set(key, value);
         public static int GetInt(string key, int defaultValue = 0) => Data.TryGetValue(key, out var v) && v is long l ? (int)l : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) =>
-            Data.TryGetValue(key, out var v) && (v is double || v is long) ? Convert.ToSingle(v) : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Data.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
     }
 
