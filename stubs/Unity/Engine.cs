@@ -25,7 +25,7 @@ namespace UnityEngine
 
         internal class Invocation { public MonoBehaviour owner; public string method; public float time, repeat; }
 
-        static bool Busy => coroutines.Any(c => c.owner && !c.done) || SceneManager.pending != null;
+        public static bool Busy => coroutines.Any(c => c.owner && !c.done) || SceneManager.pending != null;
 
         /// <summary>Runs frames until no coroutine is left, or until that much game time has passed.</summary>
         public static void RunUntilIdle(float maxSeconds = 30)
