@@ -246,8 +246,8 @@ public static class Scenes
         var ui = Obj("UIManager", null, typeof(UIManager)).GetComponent<UIManager>();
         var home = Panel("HomeScreen", ui.transform);
         Label("CurrencyText", UI("CurrencyCounter", home.transform, typeof(CurrencyCounter)).transform);
-        Mission("Mission1", home.transform, "world1", "mission1", "win1turn", "reward1");
-        Mission("Mission2", home.transform, "world2", "mission2", "collect10quartz", "none");
+        Mission("Mission1", home.transform, "world1", "mission1", "collect10quartz", "reward1");
+        Mission("Mission2", home.transform, "world2", "mission2", "win1turn", "none");
         Label("TimeToEnergy", home.transform).gameObject.AddComponent<TimeToEnergy>();
         var rank = Label("Rank", home.transform);
         rank.gameObject.AddComponent<RankUpdater>().rankText = rank;

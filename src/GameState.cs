@@ -254,7 +254,7 @@ public class GameState : MonoBehaviour
 
     /// <summary>
     /// Input stays blocked for the whole turn and is only unblocked on the normal end path. On
-    /// player death, GameOver takes over and input stays blocked.
+    /// player death, GameOver takes over and input stays blocked, as it does once the mission is won.
     /// </summary>
     private IEnumerator Clash(int targetIndex)
     {
@@ -360,7 +360,6 @@ public class GameState : MonoBehaviour
 
         EmptySignalBuffer("EOT");
 
-        // A mission won during this turn keeps input blocked.
         if (!missionCompletePanel.reward)
             inputHandler.UnblockInput();
     }

@@ -60,9 +60,7 @@ public class EndingTests : PlayTest
         Do("press ItemPanel(Clone)");
         Assert.Equal("home", SceneManager.GetActiveScene().name);
         Do("click Mission2");
-        for (var i = 0; i < 10; i++)
-            Find<GameState>("GameState").SendSignal("OnResource1Collect");
-        Engine.RunUntilIdle();
+        Do("tap 5");
         Assert.False(Active("MissionCompletePanelChest"));
         Do("click MissionCompletePanelButton");
         Assert.Equal("home", SceneManager.GetActiveScene().name);

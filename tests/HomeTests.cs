@@ -33,7 +33,7 @@ public class HomeTests : PlayTest
         Assert.Equal(4, PlayerPrefs.GetInt("energy"));
         Assert.Equal("world1", PlayerPrefs.GetString("currentWorld"));
         Assert.Equal("mission1", PlayerPrefs.GetString("currentMission"));
-        Assert.Equal("win1turn", PlayerPrefs.GetString("currentWinCondition"));
+        Assert.Equal("collect10quartz", PlayerPrefs.GetString("currentWinCondition"));
         Assert.Equal("reward1", PlayerPrefs.GetString("currentReward"));
     }
 
