@@ -29,8 +29,21 @@ public static class Play
         }
     }
 
-    /// <summary>Runs one command; returns a complaint when it can't.</summary>
+    /// <summary>Runs one command; returns a complaint when it can't. An exception in the game's handlers is logged, as Unity's event system does.</summary>
     public static string Command(string line)
+    {
+        try
+        {
+            return Run(line);
+        }
+        catch (Exception e)
+        {
+            Debug.LogException(e);
+            return null;
+        }
+    }
+
+    static string Run(string line)
     {
         var words = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
         var arg = words.Length > 1 ? words[1] : "";

@@ -12,7 +12,7 @@ using UnityEngine.UI;
 /// </summary>
 public static class Scenes
 {
-    public static readonly string[] abilityIds = { "airstrike", "first_aid", "flamer", "railgun", "reload", "sidearm" };
+    static readonly string[] abilityIds = { "airstrike", "first_aid", "flamer", "railgun", "reload", "sidearm" };
     static readonly string[] vfx = { "RedExplosion", "RegenerateGreen", "SparkleBlue", "SparkleYellow", "SpikyBlastRed", "TorchFireRed", "MuzzleFlashFireballRed" };
     static Sound clickSound;
 
