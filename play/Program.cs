@@ -84,11 +84,14 @@ public static class Play
         }
     }
 
-    public static CardController Card(string index)
+    /// <summary>The board's cards while the board is shown, else none.</summary>
+    static CardController[] Cards()
     {
         var field = GameObject.Find("BattleField");
-        return field && Shown(field) ? field.GetComponent<BattleField>().GetCards().FirstOrDefault(c => c.GetIndex().ToString() == index) : null;
+        return field && Shown(field) ? field.GetComponent<BattleField>().GetCards() : null;
     }
+
+    public static CardController Card(string index) => Cards()?.FirstOrDefault(c => c.GetIndex().ToString() == index);
 
     public static void Press(GameObject target)
     {
@@ -134,10 +137,9 @@ public static class Play
         var ui = GameObject.Find("UIManager")?.GetComponent<UIManager>();
         if (ui != null)
             lines.Add("shown: " + string.Join(", ", ui.screens.Concat(ui.popups).Where(Shown).Select(g => g.name)));
-        var field = GameObject.Find("BattleField");
-        if (field && Shown(field))
+        var cards = Cards();
+        if (cards != null)
         {
-            var cards = field.GetComponent<BattleField>().GetCards();
             for (var row = 0; row < 3; row++)
                 lines.Add(string.Join(" | ", Enumerable.Range(row * 3, 3).Select(i => Describe(cards.FirstOrDefault(c => c.GetIndex() == i), i))));
             lines.Add("abilities: " + string.Join(", ", GameObject.Find("AbilityGrid").GetComponentsInChildren<BattleAbility>()

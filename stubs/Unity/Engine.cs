@@ -134,7 +134,8 @@ namespace UnityEngine
                 clone.name = prefab.name + "(Clone)";
                 clone.transform.SetParent(parent, false);
             }
-            finally { EndLoad(); }
+            finally { loading--; }
+            AwakeTree(clone);
             return clone;
         }
 
