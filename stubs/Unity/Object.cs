@@ -84,7 +84,7 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
-            if (typeof(Transform).IsAssignableFrom(type) || (type.Name != "CanvasGroup" && type.Namespace == "UnityEngine.UI"))
+            if (typeof(Transform).IsAssignableFrom(type) || type.Namespace == "UnityEngine.UI")
                 UseRectTransform();
             if (typeof(Transform).IsAssignableFrom(type))
                 return transform;
