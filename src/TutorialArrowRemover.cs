@@ -8,11 +8,13 @@ using UnityEngine.EventSystems;
 /// </summary>
 public class TutorialArrowRemover : MonoBehaviour
 {
+  EventTrigger.Entry entry;
+
   void Start()
   {
     // Requires an EventTrigger already on this object.
     EventTrigger trigger = GetComponent<EventTrigger>();
-    EventTrigger.Entry entry = new EventTrigger.Entry();
+    entry = new EventTrigger.Entry();
     entry.eventID = EventTriggerType.PointerDown;
     entry.callback.AddListener((data) => { OnPointerDownDelegate((PointerEventData)data); });
     trigger.triggers.Add(entry);
@@ -22,6 +24,7 @@ public class TutorialArrowRemover : MonoBehaviour
     // Looks up the arrow by the name Instantiate gives the prefab clone.
     Destroy(GameObject.Find("TutorialArrow(Clone)"));
     GameObject.Find("Tutorial").GetComponent<Tutorial>().TapToContinue();
+    GetComponent<EventTrigger>().triggers.Remove(entry);
     Destroy(this);
   }
 }

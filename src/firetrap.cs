@@ -72,12 +72,11 @@ public class firetrap : CardBehavior {
         wait = true;
         targetCard.WeaponDamage(trapDamage);
         cardController.viewer.SpawnVfx("MuzzleFlashFireballRed", 0, 90);
-        // Kill signals fire only for enemies brought to zero HP or below by this hit.
+        // The trap-kill signal fires only for enemies brought to zero HP or below by this hit;
+        // BattleField sends the kill signals when it replaces them.
         if ((targetCard.GetCardType() == "enemy") && (targetCard.GetHp() <= 0))
         {
           GameObject.Find( "GameState").GetComponent<GameState>().SendSignal( "OnEnemyTrapKill");
-          GameObject.Find( "GameState").GetComponent<GameState>().SendSignal( "OnEnemyKill");
-          GameObject.Find( "GameState").GetComponent<GameState>().SendSignal( "OnEnemyKill(" + targetCard.GetId() + ")");
         }
       }
     }
@@ -90,8 +89,6 @@ public class firetrap : CardBehavior {
         if ((targetCard.GetCardType() == "enemy") && (targetCard.GetHp() <= 0))
         {
           GameObject.Find( "GameState").GetComponent<GameState>().SendSignal( "OnEnemyTrapKill");
-          GameObject.Find( "GameState").GetComponent<GameState>().SendSignal( "OnEnemyKill");
-          GameObject.Find( "GameState").GetComponent<GameState>().SendSignal( "OnEnemyKill(" + targetCard.GetId() + ")");
         }
       }
     }
@@ -105,8 +102,6 @@ public class firetrap : CardBehavior {
         if ((targetCard.GetCardType() == "enemy") && (targetCard.GetHp() <= 0))
         {
           GameObject.Find( "GameState").GetComponent<GameState>().SendSignal( "OnEnemyTrapKill");
-          GameObject.Find( "GameState").GetComponent<GameState>().SendSignal( "OnEnemyKill");
-          GameObject.Find( "GameState").GetComponent<GameState>().SendSignal( "OnEnemyKill(" + targetCard.GetId() + ")");
         }
       }
     }
@@ -119,8 +114,6 @@ public class firetrap : CardBehavior {
         if ((targetCard.GetCardType() == "enemy") && (targetCard.GetHp() <= 0))
         {
           GameObject.Find( "GameState").GetComponent<GameState>().SendSignal( "OnEnemyTrapKill");
-          GameObject.Find( "GameState").GetComponent<GameState>().SendSignal( "OnEnemyKill");
-          GameObject.Find( "GameState").GetComponent<GameState>().SendSignal( "OnEnemyKill(" + targetCard.GetId() + ")");
         }
       }
     }

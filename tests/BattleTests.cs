@@ -126,7 +126,7 @@ public class BattleTests : PlayTest
         Assert.Equal(8, Hero.GetHp());
     }
 
-    // Job 13: spiketrap hurts only from an armed side, firetrap hits its armed neighbours, both turn a quarter a turn.
+    // Job 13: spiketrap hurts only from an armed side, firetrap hits its armed neighbours and a kill counts once, both turn a quarter a turn.
     [Fact]
     public void TrapsHitArmedSidesAndTurn()
     {
@@ -142,9 +142,13 @@ public class BattleTests : PlayTest
         Do("tap 2");
         Assert.Equal(10 - spike, Hero.GetHp());
         var golem = Place(4, "golem", hp: 9);
+        var rat = Place(8, "rat");
         var burn = Place(5, "firetrap", state: 2).GetValue();
+        rat.model.hp = burn;
+        var kills = Ach("OnEnemyKill");
         Do("tap 5");
         Assert.Equal(9 - burn, golem.GetHp());
+        Assert.Equal(kills + 1, Ach("OnEnemyKill"));
         Assert.Equal(10 - spike, Hero.GetHp());
         Assert.Equal(((s + 3) % 4, (f + 3) % 4), (spikes.cardState, fire.cardState));
     }
@@ -267,7 +271,7 @@ public class BattleTests : PlayTest
         Assert.Equal(2, crate.rewardsPanel.GetComponentsInChildren<ItemPanelIndependent>().Length);
     }
 
-    // Job 20: world spawns scale hp and value by the turn count below, at and past the limits.
+    // Job 20: world spawns scale hp and value by the turn count below, at and past the limits; a world with no scaler row does not scale.
     [Fact]
     public void DifficultyScalesWithTurns()
     {
@@ -276,14 +280,14 @@ public class BattleTests : PlayTest
         {
             ["rat"] = (1, 3), ["slime"] = (2, 4), ["golem"] = (4, 7), ["quartz"] = (1, 3), ["gemdonium"] = (5, 5)
         };
-        foreach (var turn in new[] { 4, 5, 9, 10, 11 })
+        foreach (var (turn, world) in new[] { (4, "world1"), (5, "world1"), (9, "world1"), (10, "world1"), (11, "world1"), (10, "world2") })
         {
             var seen = new System.Collections.Generic.HashSet<string>();
             for (var n = 0; n < 40; n++)
             {
-                var card = Field.SpawnCard(9, "", turn, "world1");
+                var card = Field.SpawnCard(9, "", turn, world);
                 var enemy = card.GetCardType() == "enemy";
-                var f = enemy ? (turn < 5 ? 1 : turn < 10 ? 1.5f : 2) : turn < 10 ? 1 : 2;
+                var f = world == "world2" ? 1 : enemy ? (turn < 5 ? 1 : turn < 10 ? 1.5f : 2) : turn < 10 ? 1 : 2;
                 if (cfg.TryGetValue(card.GetId(), out var c))
                 {
                     var (x, cap) = enemy ? (card.GetHp(), card.model.hpCap) : (card.GetValue(), card.model.valueCap);

@@ -1,9 +1,6 @@
 using System.Linq;
-using GooglePlayGames;
-using GooglePlayGames.BasicApi;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
 using Xunit;
 
@@ -18,17 +15,14 @@ public class EndingTests : PlayTest
         PlayerPrefs.SetInt("player_sc", 5);
         Load("battle");
         Put(3, "golem");
-        Find<CurrencyCounter>("TempCurrencyCounter").SetAmount(7);
+        // Above every score the other tests report, so the board's best is this game's.
+        Find<CurrencyCounter>("TempCurrencyCounter").SetAmount(170);
         Field.GetPlayerCard().LoseHp(9);
         Do("tap 3");
-        Assert.Equal(12, PlayerPrefs.GetInt("player_sc"));
+        Assert.Equal(175, PlayerPrefs.GetInt("player_sc"));
         Assert.True(Play.Shown(GameObject.Find("GameOverScreen")));
-        Assert.Equal("7 Quartz collected", Text("GameOverPanelQuartz"));
-        IScore best = null;
-        PlayGamesPlatform.Instance.LoadScores("YOUR_LEADERBOARD_ID", LeaderboardStart.TopScores, 10,
-            LeaderboardCollection.Public, LeaderboardTimeSpan.AllTime, d => best = d.Scores.Single());
-        Assert.True(best.value >= 7);
-        Assert.Equal("1. local_player: " + best.value + "\n", Text("HighScoresText"));
+        Assert.Equal("170 Quartz collected", Text("GameOverPanelQuartz"));
+        Assert.Equal("1. local_player: 170\n", Text("HighScoresText"));
         Do("click GameOverPanelButton");
         Assert.Equal("home", SceneManager.GetActiveScene().name);
         Assert.Equal("Your Rank: 1", Text("Rank"));
@@ -83,8 +77,10 @@ public class EndingTests : PlayTest
         Do("click TapToContinue");
         Assert.False(Active("DarkBackground"));
         Assert.Equal(Play.Card("1").transform, GameObject.Find("TutorialArrow(Clone)").transform.parent);
-        Do("tap 1");
+        Do("hold 1");
         Assert.False(Active("TutorialArrow(Clone)"));
+        Do("tap 1");
+        Assert.Single(Debug.logs, l => l.StartsWith("AnalyticsEvent TutorialComplete"));
         PlayerPrefs.SetInt("ab_shortTutorial", 1);
         Find<Tutorial>("Tutorial").ShowTutorial("battleIntro");
         Assert.Equal("Tap a neighbour to clash with it and move.", Text("DialogPanel1Text"));

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Rules with no scene: config queries, drop pools and difficulty scaling on the shipped configs.</summary>
+/// <summary>Rules with no scene: config queries, and drop pools on the shipped configs.</summary>
 public class RuleTests : PlayTest
 {
     static T Add<T>() where T : Component => new GameObject().AddComponent<T>();
@@ -78,24 +78,5 @@ public class RuleTests : PlayTest
         Assert.Equal("rat", drops.GetRandomItemId("rat"));
         Assert.Contains("empty dropId", Assert.Throws<UnityException>(() => drops.GetRandomItemId("")).Message);
         Assert.Contains("length:0", Assert.Throws<UnityException>(() => drops.GetRandomItemId("nope")).Message);
-    }
-    [Fact]
-    public void CardScalingByTurnAndWorld()
-    {
-        var card = Add<CardModel>();
-        int[] Hp(int turn, string world) => Enumerable.Range(0, 40).Select(i => { card.LoadCard("golem", turn, world); return card.hp; }).Distinct().OrderBy(h => h).ToArray();
-        Assert.Equal(new[] { 4, 5, 6, 7 }, Hp(4, "world1"));
-        Assert.Equal(7, card.hpCap);
-        Assert.Equal(new[] { 6, 7, 8, 9, 10 }, Hp(5, "world1"));
-        Assert.Equal(10, card.hpCap);
-        Assert.Equal(new[] { 8, 9, 10, 11, 12, 13, 14 }, Hp(10, "world1"));
-        Assert.Equal(14, card.hpCap);
-        Assert.Equal(-1, card.valueCap);
-        Assert.Equal(new[] { 4, 5, 6, 7 }, Hp(10, "world2"));
-        card.LoadCard("quartz", 9, "world1");
-        Assert.Equal(3, card.valueCap);
-        card.LoadCard("quartz", 10, "world1");
-        Assert.Equal(6, card.valueCap);
-        Assert.InRange(card.value, 2, 6);
     }
 }

@@ -37,11 +37,10 @@ namespace UnityEngine
         public bool IsName(string name) => false;
     }
 
-    /// <summary>Keeps its triggers; there is no state machine, so no state is ever current.</summary>
+    /// <summary>There is no state machine: triggers do nothing and no state is ever current.</summary>
     public class Animator : Behaviour
     {
-        public readonly List<string> triggers = new List<string>();
-        public void SetTrigger(string name) => triggers.Add(name);
+        public void SetTrigger(string name) { }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo();
     }
 
@@ -156,24 +155,18 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.Analytics
 {
-    public enum AnalyticsResult { Ok }
-
     /// <summary>Logs each event; nothing is sent anywhere.</summary>
     public static class AnalyticsEvent
     {
-        static AnalyticsResult Send(string name, object detail)
-        {
-            Debug.Log("AnalyticsEvent " + name + " " + detail);
-            return AnalyticsResult.Ok;
-        }
+        static void Send(string name, object detail) => Debug.Log("AnalyticsEvent " + name + " " + detail);
 
-        public static AnalyticsResult LevelStart(string levelName) => Send("LevelStart", levelName);
-        public static AnalyticsResult LevelComplete(string levelName) => Send("LevelComplete", levelName);
-        public static AnalyticsResult LevelFail(string levelName) => Send("LevelFail", levelName);
-        public static AnalyticsResult TutorialStart(string tutorialId) => Send("TutorialStart", tutorialId);
-        public static AnalyticsResult TutorialStep(int stepIndex, string tutorialId) => Send("TutorialStep", tutorialId + " " + stepIndex);
-        public static AnalyticsResult TutorialComplete(string tutorialId) => Send("TutorialComplete", tutorialId);
-        public static AnalyticsResult Custom(string eventName, IDictionary<string, object> eventData = null) => Send("Custom", eventName);
+        public static void LevelStart(string levelName) => Send("LevelStart", levelName);
+        public static void LevelComplete(string levelName) => Send("LevelComplete", levelName);
+        public static void LevelFail(string levelName) => Send("LevelFail", levelName);
+        public static void TutorialStart(string tutorialId) => Send("TutorialStart", tutorialId);
+        public static void TutorialStep(int stepIndex, string tutorialId) => Send("TutorialStep", tutorialId + " " + stepIndex);
+        public static void TutorialComplete(string tutorialId) => Send("TutorialComplete", tutorialId);
+        public static void Custom(string eventName, IDictionary<string, object> eventData = null) => Send("Custom", eventName);
     }
 }
 

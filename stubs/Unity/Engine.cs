@@ -49,22 +49,22 @@ namespace UnityEngine
                 if (!b.started)
                 {
                     b.started = true;
-                    if (Call(b, "Start", null) is IEnumerator routine)
+                    if (Call(b, "Start") is IEnumerator routine)
                         b.StartCoroutine(routine);
                 }
             foreach (var b in Live())
-                if (b.started) Call(b, "Update", null);
+                if (b.started) Call(b, "Update");
             foreach (var c in coroutines.ToArray())
                 if (!c.owner || !c.owner.gameObject.activeInHierarchy) coroutines.Remove(c);
                 else if (c.Ready) c.Step();
             foreach (var i in invokes.ToArray().Where(i => Time.time >= i.time - 0.0001f))
             {
                 if (i.repeat > 0) i.time += i.repeat; else invokes.Remove(i);
-                if (i.owner) Call(i.owner, i.method, null);
+                if (i.owner) Call(i.owner, i.method);
             }
             GUI.labels.Clear();
             foreach (var b in Live())
-                Call(b, "OnGUI", null);
+                Call(b, "OnGUI");
             Input.EndFrame();
             EndFrame();
         }
@@ -170,7 +170,7 @@ namespace UnityEngine
                 {
                     b.awoken = true;
                     behaviours.Add(b);
-                    Call(b, "Awake", null);
+                    Call(b, "Awake");
                 }
         }
 
@@ -193,14 +193,14 @@ namespace UnityEngine
         }
 
         /// <summary>Calls a message method on the component; an exception in it is logged, as Unity does.</summary>
-        static object Call(Component c, string name, object value)
+        static object Call(Component c, string name)
         {
             var all = Methods(c.GetType(), name);
-            var m = all.FirstOrDefault(x => x.GetParameters().Length == (value == null ? 0 : 1)) ?? all.FirstOrDefault();
+            var m = all.FirstOrDefault(x => x.GetParameters().Length == 0) ?? all.FirstOrDefault();
             if (m == null) return null;
             try
             {
-                return m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { value });
+                return m.Invoke(c, m.GetParameters().Length == 0 ? null : new object[] { null });
             }
             catch (TargetInvocationException e)
             {
@@ -209,7 +209,7 @@ namespace UnityEngine
             }
         }
 
-        internal static void Message(IEnumerable<GameObject> targets, string name, object value, SendMessageOptions options)
+        internal static void Message(IEnumerable<GameObject> targets, string name, SendMessageOptions options)
         {
             var received = false;
             foreach (var g in targets.ToArray())
@@ -217,7 +217,7 @@ namespace UnityEngine
                     if (Methods(c.GetType(), name).Length > 0)
                     {
                         received = true;
-                        Call(c, name, value);
+                        Call(c, name);
                     }
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + name + " has no receiver!");
@@ -232,15 +232,13 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal readonly MonoBehaviour owner;
         internal bool done;
@@ -293,7 +291,7 @@ namespace UnityEngine
         public static float unscaledDeltaTime => deltaTime;
     }
 
-    public enum KeyCode { None, Escape }
+    public enum KeyCode { Escape }
 
     public static class Input
     {
@@ -347,7 +345,6 @@ namespace UnityEngine
 
         public static void InitState(int seed) => random = new System.Random(seed);
         public static int Range(int min, int max) => max <= min ? min : random.Next(min, max);
-        public static float Range(float min, float max) => min + (float)random.NextDouble() * (max - min);
     }
 
     public static class Application
@@ -406,11 +403,7 @@ namespace UnityEngine
         static string root;
         static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
-        public static string Root
-        {
-            get => root ??= FindRoot();
-            set => root = value;
-        }
+        public static string Root => root ??= FindRoot();
 
         static string FindRoot()
         {

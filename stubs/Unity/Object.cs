@@ -69,7 +69,6 @@ namespace UnityEngine
         }
 
         public Transform transform => (Transform)components[0];
-        public GameObject gameObject => this;
         public bool activeSelf => active;
         public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
@@ -130,13 +129,10 @@ namespace UnityEngine
             Tree(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
 
         public void SendMessage(string methodName, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-            SendMessage(methodName, null, options);
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-            Engine.Message(new[] { this }, methodName, value, options);
+            Engine.Message(new[] { this }, methodName, options);
 
         public void BroadcastMessage(string methodName, SendMessageOptions options) =>
-            Engine.Message(Tree(false), methodName, null, options);
+            Engine.Message(Tree(false), methodName, options);
 
         public static GameObject Find(string name) =>
             Engine.objects.FirstOrDefault(g => g.name == name && g && g.activeInHierarchy);
@@ -157,7 +153,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
         public void SendMessage(string methodName, SendMessageOptions options = SendMessageOptions.RequireReceiver) => owner.SendMessage(methodName, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver) => owner.SendMessage(methodName, value, options);
         public void BroadcastMessage(string methodName, SendMessageOptions options) => owner.BroadcastMessage(methodName, options);
     }
 
@@ -185,7 +180,7 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
         Vector3 angles;
 
-        public Transform parent { get => parentTransform; set => SetParent(value); }
+        public Transform parent => parentTransform;
         public Vector3 position
         {
             get => parentTransform == null ? localPosition : parentTransform.position + localPosition;
@@ -225,6 +220,6 @@ namespace UnityEngine
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
         public Rect rect => new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y);
-        public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
+        public Vector2 anchoredPosition { set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
     }
 }
