@@ -454,7 +454,7 @@ namespace UnityEngine.SceneManagement
         /// <summary>Start's side: the code that builds a scene, as Unity would load its asset.</summary>
         public static void Register(string name, Action build) => builders[name] = build;
 
-        /// <summary>Takes effect at the end of the frame; from outside a frame (the start, a test), at once.</summary>
+        /// <summary>Takes effect at the end of the next frame; LoadSceneNow loads at once.</summary>
         public static void LoadScene(string name)
         {
             pending = name;
