@@ -57,7 +57,7 @@ public class RankUpdater : MonoBehaviour {
       }
       else
       {
-        rankText.text = score.userID.ToString() + "!=" + PlayGamesPlatform.Instance.localUser.id.ToString();
+        rankText.text = string.Empty;
       }
     }
   }

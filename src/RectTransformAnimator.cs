@@ -92,7 +92,7 @@ public class RectTransformAnimator : MonoBehaviour
         while ((rectTransform.localPosition - targetPosition).sqrMagnitude > 0.01)
         {
             progress += Time.deltaTime * (1.0f / animationTime);
-            rectTransform.localPosition = Vector3.Slerp(startPosition, targetPosition, progress);
+            rectTransform.localPosition = Vector3.Lerp(startPosition, targetPosition, progress);
             yield return null;
         }
 

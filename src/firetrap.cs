@@ -44,8 +44,8 @@ public class firetrap : CardBehavior {
 
   public override void OnSpawn()
   {
-    // Random.Range on ints excludes the upper bound, so the starting state is 0, 1 or 2, never 3.
-    cardState = Random.Range(0, 3);
+    // Random.Range on ints excludes the upper bound, so the starting state is 0, 1, 2 or 3.
+    cardState = Random.Range(0, 4);
     // Each state rotates the sprite by -90 degrees, kept in the 0 to 359 range. For example, state
     // 1 gives 270.
     cardController.viewer.spriteRotation = (cardState * -90 + 360) % 360;

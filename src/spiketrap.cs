@@ -36,7 +36,7 @@ public class spiketrap : CardBehavior {
 
   public override void OnSpawn()
   {
-    cardState = Random.Range(0, 3);
+    cardState = Random.Range(0, 4);
     cardController.viewer.spriteRotation = (cardState * -90 + 360) % 360;
     transform.Find("CardFrame/CardImage").transform.eulerAngles = new Vector3(0, 0, (cardState * -90 + 360) % 360);
   }
