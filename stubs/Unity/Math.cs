@@ -31,8 +31,8 @@ namespace UnityEngine
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
 
-        /// <summary>Plain stand-in: a straight interpolation, clamped, that ends on the target as Slerp does.</summary>
-        public static Vector3 Slerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
+        /// <summary>Plain stand-in: Lerp's straight interpolation, clamped, that ends on the target as Slerp does.</summary>
+        public static Vector3 Slerp(Vector3 a, Vector3 b, float t) => Lerp(a, b, t);
     }
 
     public struct Quaternion
