@@ -12,7 +12,7 @@ public class TextScaler : MonoBehaviour {
     
   void Awake () {
     textField = this.GetComponent<Text>();
-    initialFontSize = (int)textField.fontSize;
+    initialFontSize = textField.fontSize;
   }
 
   public void BounceText() {
@@ -29,7 +29,7 @@ public class TextScaler : MonoBehaviour {
   }
 
   IEnumerator ScaleText(int targetFontSize, float animationTime) {
-    int startFontSize = (int)textField.fontSize;
+    int startFontSize = textField.fontSize;
     float progress = 0f;
 
     // Exits only on an exact match. Mathf.Lerp clamps progress to 1, so the final frame lands on

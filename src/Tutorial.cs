@@ -179,7 +179,7 @@ public class Tutorial : MonoBehaviour
     }
 
     // Parented to the highlighted object, so posX/posY are offsets from its anchor.
-    GameObject arrow = Instantiate(tutorialArrow, highlightedObject.transform) as GameObject;
+    GameObject arrow = Instantiate(tutorialArrow, highlightedObject.transform);
     arrow.GetComponent<RectTransform>().anchoredPosition = new Vector2(posX, posY);
 
     // Delete the arrow when the card has been tapped

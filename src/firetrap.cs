@@ -49,7 +49,7 @@ public class firetrap : CardBehavior {
     // Each state rotates the sprite by -90 degrees, kept in the 0 to 359 range. For example, state
     // 1 gives 270.
     cardController.viewer.spriteRotation = (cardState * -90 + 360) % 360;
-    transform.Find("CardFrame/CardImage").transform.eulerAngles = new Vector3(0, 0, (cardState * -90 + 360) % 360);
+    transform.Find("CardFrame/CardImage").eulerAngles = new Vector3(0, 0, (cardState * -90 + 360) % 360);
   }
 
   /// <summary>

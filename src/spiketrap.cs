@@ -38,7 +38,7 @@ public class spiketrap : CardBehavior {
   {
     cardState = Random.Range(0, 4);
     cardController.viewer.spriteRotation = (cardState * -90 + 360) % 360;
-    transform.Find("CardFrame/CardImage").transform.eulerAngles = new Vector3(0, 0, (cardState * -90 + 360) % 360);
+    transform.Find("CardFrame/CardImage").eulerAngles = new Vector3(0, 0, (cardState * -90 + 360) % 360);
   }
 
   /// <summary>
