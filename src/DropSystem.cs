@@ -52,10 +52,9 @@ public class DropSystem : MonoBehaviour
 		// Random.Range(0, sum) with int arguments excludes sum, so every roll stays below the last
 		// cumulative sum.
 		float randomIndexOfWeights = Random.Range (0, sum);
-		int[] weightsSumArray = weightsSum.ToArray ();
 		int resultIndex = 0;
 
-		foreach (int weightSum in weightsSumArray) {
+		foreach (int weightSum in weightsSum) {
 			if (randomIndexOfWeights < weightSum) {
 				break;
 			}

@@ -248,7 +248,6 @@ public class GameState : MonoBehaviour
 
     public void MovePlayer(int destinationIndex)
     {
-        var originIndex = battleField.GetPlayerIndex();
         StartCoroutine(Clash(destinationIndex));
     }
 
@@ -380,7 +379,6 @@ public class GameState : MonoBehaviour
         yield return StartCoroutine(movingCard.mover.MoveCard(destinationIndex));
         movingCard.SetIndex(destinationIndex);
 
-        var emptySlot = originIndex;
         // Null for a pair that is not a neighbour, which makes the foreach throw. Callers must
         // pass orthogonally adjacent slots.
         var replacementIndexes = replacementOrder[originIndex, destinationIndex];
@@ -400,7 +398,6 @@ public class GameState : MonoBehaviour
             yield return StartCoroutine(movingCard.mover.MoveCard(destinationIndex));
             movingCard.SetIndex(destinationIndex);
            
-            emptySlot = originIndex;
             destinationIndex = originIndex;
         }
 

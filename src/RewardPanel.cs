@@ -74,9 +74,8 @@ public class RewardPanel : MonoBehaviour {
       previous += weight;
     }
     float weightIndex = Random.Range(0, previous);
-    int[] weightBoundariesArray = weightBoundaries.ToArray();
     int index = 0;
-    foreach (int boundary in weightBoundariesArray) {
+    foreach (int boundary in weightBoundaries) {
       if (weightIndex < boundary) {
         break;
       }
