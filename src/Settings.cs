@@ -36,9 +36,9 @@ public class Settings : MonoBehaviour
   {
     // Sound settings
     int playerMusicPref = PlayerPrefs.GetInt("music", 1);
-    music = playerMusicPref == 1 ? true : false;
+    music = playerMusicPref == 1;
     int playerSfxPref = PlayerPrefs.GetInt("sfx", 1);
-    sfx = playerSfxPref == 1 ? true : false;
+    sfx = playerSfxPref == 1;
   }
 
   void UpdateMusic()
