@@ -10,8 +10,7 @@ public class burning : CardBehavior {
   }
 
   void Start() {
-    // The icon is added by its literal path, not through the statusEffectIconPath field.
-    cardController.viewer.AddStatusEffect("Sprites/StatusEffectIcons/burning");
+    cardController.viewer.AddStatusEffect(statusEffectIconPath);
   }
 
   /// <summary>
